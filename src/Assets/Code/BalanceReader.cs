@@ -2,12 +2,14 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
 using System.Text.RegularExpressions;
 
 public class BalanceReader : MonoBehaviour
 {
     public bool debug;
     public bool sevenIdle;
+    public string serverUrl = "https://balance-server.example/scv_miner_balance16.csv";
     public static bool connected;
     public static string[] balanceLines = null;
 
@@ -22,7 +24,7 @@ public class BalanceReader : MonoBehaviour
 
         if (!debug && !sevenIdle)
         {
-            www = UnityWebRequest.Get("https://balance-server.example/scv_miner_balance16.csv");
+            www = UnityWebRequest.Get(serverUrl);
         }
         else if(sevenIdle)
         {
@@ -79,6 +81,8 @@ public class BalanceReader : MonoBehaviour
                 BalanceReader.connected = false;
             }
         }
+
+        SceneManager.LoadScene(1);
     }
 
     void ReadCSVFile(string text)

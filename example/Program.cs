@@ -1,0 +1,124 @@
+// The start: builds the scenes, runs the frames at a fixed simulated step and takes the player's taps as lines on standard input.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public const float Step = 0.02f;
+
+    public static int Main(string[] args)
+    {
+        string data = Environment.GetEnvironmentVariable("SCV_DATA_DIR") ?? "save";
+        Scenes.BalanceUrl = Environment.GetEnvironmentVariable("SCV_BALANCE_URL");
+        for (int i = 0; i < args.Length; i++)
+        {
+            switch (args[i])
+            {
+                case "--data": data = args[++i]; break;
+                case "--balance-url": Scenes.BalanceUrl = args[++i]; break;
+                case "--rewarded": Scenes.RewardedVersion = true; break;
+                case "--interstitial": Scenes.InterstitialVersion = true; break;
+                default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+            }
+        }
+        Start(Path.GetFullPath(data));
+        string line;
+        while ((line = Console.ReadLine()) != null && Command(line))
+        {
+        }
+        Host.Quit();
+        return 0;
+    }
+
+    /// <summary>Launches the game as the player does: scene 0 reads the balance, then the game scene opens.</summary>
+    public static void Start(string dataFolder)
+    {
+        Host.DataPath = dataFolder;
+        Scenes.Register();
+        Host.Launch(0);
+        Host.Run(1, Step);
+    }
+
+    /// <summary>One typed line; false when the game is closed.</summary>
+    public static bool Command(string line)
+    {
+        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+        {
+            return true;
+        }
+        string arg = words.Length > 1 ? words[1].Trim() : null;
+        switch (words[0])
+        {
+            case "quit": return false;
+            case "wait": Host.Run(float.Parse(arg, CultureInfo.InvariantCulture), Step); break;
+            case "key": Host.PressKey(Enum.Parse<KeyCode>(arg, true)); Host.Frame(Step); break;
+            case "pause": Host.Pause(); Host.Frame(Step); break;
+            case "resume": Host.Resume(); Host.Frame(Step); break;
+            case "screen": Console.Write(Screen()); break;
+            default: Console.WriteLine(Tap(words[0], arg)); break;
+        }
+        return true;
+    }
+
+    /// <summary>Every active Text with its object's path.</summary>
+    public static string Screen()
+    {
+        return string.Concat(Host.SceneObjects.Where(o => o.activeInHierarchy)
+            .SelectMany(o => o.GetComponents<Text>())
+            .Where(t => t.enabled)
+            .Select(t => Host.PathOf(t.gameObject) + ": " + t.text + "\n"));
+    }
+
+    /// <summary>Presses the button that calls Type.Method (or Type[i].Method) with an optional argument.</summary>
+    public static string Tap(string target, string arg)
+    {
+        int dot = target.LastIndexOf('.');
+        if (dot < 0)
+        {
+            return "unknown command: " + target;
+        }
+        string typeName = target.Substring(0, dot);
+        string method = target.Substring(dot + 1);
+        int index = 0;
+        int bracket = typeName.IndexOf('[');
+        if (bracket >= 0)
+        {
+            index = int.Parse(typeName.Substring(bracket + 1, typeName.Length - bracket - 2));
+            typeName = typeName.Substring(0, bracket);
+        }
+        Type type = typeof(GameUI).Assembly.GetType(typeName);
+        if (type == null)
+        {
+            return "unknown type: " + typeName;
+        }
+        var instances = Host.FindAll(type);
+        if (index >= instances.Count)
+        {
+            return "no active " + typeName + "[" + index + "]";
+        }
+        MethodInfo m = type.GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+        if (m == null)
+        {
+            return "no public method " + typeName + "." + method + (arg == null ? "()" : "(arg)");
+        }
+        object[] values = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+        Host.Tap(instances[index].gameObject);
+        try
+        {
+            m.Invoke(instances[index], values);
+        }
+        catch (TargetInvocationException e)
+        {
+            Host.Errors.Add(e.InnerException.ToString());
+            Console.Error.WriteLine(e.InnerException);
+        }
+        Host.Frame(Step);
+        return "> " + target + (arg == null ? "" : " " + arg);
+    }
+}
