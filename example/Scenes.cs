@@ -330,6 +330,8 @@ public static class Scenes
             script.GetType().GetField("purchasedPanel")?.SetValue(script, purchased);
             Fill(script, prefab.transform);
         }
+        buy.GetComponent<Button>().onClick.AddListener(handler.BuyButtonClick);
+        businessUI.upgradeButton.onClick.AddListener(handler.OpenUpgradePanel);
         return Host.MakePrefab(prefab);
     }
 
