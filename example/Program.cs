@@ -61,6 +61,7 @@ public static class Program
             case "pause": Host.Pause(); Host.Frame(Step); break;
             case "resume": Host.Resume(); Host.Frame(Step); break;
             case "screen": Console.Write(Screen()); break;
+            case "press": Console.WriteLine(Press(arg)); break;
             default: Console.WriteLine(Tap(words[0], arg)); break;
         }
         return true;
@@ -73,6 +74,28 @@ public static class Program
             .SelectMany(o => o.GetComponents<Text>())
             .Where(t => t.enabled)
             .Select(t => Host.PathOf(t.gameObject) + ": " + t.text + "\n"));
+    }
+
+    /// <summary>Presses the active button at that path (as `screen` shows paths), e.g. a chip's Use in the inventory.</summary>
+    public static string Press(string path)
+    {
+        Button button = Host.FindAll<Button>().FirstOrDefault(b => Host.PathOf(b.gameObject) == path);
+        if (button == null || !button.enabled || !button.interactable)
+        {
+            return "no button to press at " + path;
+        }
+        Host.Tap(button.gameObject);
+        try
+        {
+            button.onClick.Invoke();
+        }
+        catch (Exception e)
+        {
+            Host.Errors.Add(e.ToString());
+            Console.Error.WriteLine(e);
+        }
+        Host.Frame(Step);
+        return "> press " + path;
     }
 
     /// <summary>Presses the button that calls Type.Method (or Type[i].Method) with an optional argument.</summary>

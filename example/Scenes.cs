@@ -202,6 +202,8 @@ public static class Scenes
             "prestigeBtn", "boosterX2", "boosterX4", "boosterX10", "boosterX50", "rewardCargoBtn", "rewardFactoryBtn", "idleHave", "offlineIdleHave", "cantConnectToShop",
             "cashHolderDaily", "cashHolderPremium", "deliveredButton", "grandOfferIcon", "starterOfferIcon", "planetManagerImage", "cargoManagerImage",
             "x10Btn", "x50Btn", "xMaxBtn", "x10CargoBtn", "x50CargoBtn", "xMaxCargoBtn", "x10FactoryBtn", "x50FactoryBtn", "xMaxFactoryBtn", "activeBoostsPanel");
+        ui.x2ChipPriceText.text = "70";
+        ui.prestigeBtn.AddComponent<Button>().onClick.AddListener(ui.PrestigeOn);
 
         GameObject audioObj = Obj("AudioHandler", null);
         AudioHandler audio = audioObj.AddComponent<AudioHandler>();
@@ -280,6 +282,10 @@ public static class Scenes
         {
             b.gameObject.AddComponent<AddFunctionToButton>();
         }
+        boosters.doubleMineralsBtn.onClick.AddListener(boosters.DoubleMineralsPrice);
+        boosters.doubleFabricsBotsBtn.onClick.AddListener(boosters.DoubleFabricsRobots);
+        boosters.doubleCargoSpeedBtn.onClick.AddListener(boosters.DoubleCargoSpeed);
+        ui.skipOnePlanetBtn.onClick.AddListener(boosters.AutoSkipOnePlanet);
 
         GameObject tutorialObj = Obj("Tutorial", canvas);
         tutorialObj.tag = "tutorial";

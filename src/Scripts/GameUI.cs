@@ -1309,6 +1309,7 @@ public class GameUI : MonoBehaviour
             {
                 GameHandler.instance.AddToMoneyBalance(GameHandler.instance.InstantCash(259200));
             }
+            GameHandler.instance.AddSuperCash(-price);
         }
         else
         {

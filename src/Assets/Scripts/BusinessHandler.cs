@@ -22,6 +22,27 @@ public class BusinessHandler : MonoBehaviour
         businessUI = GetComponent<BusinessUI>();
     }
 
+    void OnEnable()
+    {
+        PersistData.OnloadDataComplete += TakeLoadedInfo;
+    }
+
+    void OnDisable()
+    {
+        PersistData.OnloadDataComplete -= TakeLoadedInfo;
+    }
+
+    void TakeLoadedInfo() // a load on resume brings new data, production while away included: this factory's part of it
+    {
+        foreach (BusinessModel business in PersistData.instance.GameData.Businesses)
+        {
+            if (business.Id == BusinessInfo.Id)
+            {
+                BusinessInfo = business;
+            }
+        }
+    }
+
     void Update()
     {
         if (BusinessInfo == null || BusinessInfo.BusinessCount <= 0)

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-// Short money text: at most 2 decimals, then K, M, B, T, aa, ab ... per 1000.
+// Short money text: at most 2 decimals (cut, not rounded), then K, M, B, T, aa, ab ... per 1000.
 // Default "1.5 K" (space before the suffix); NoSpaceAfter "1.5K" (no space after the number);
 // NoSpaceATAll "1.5K" as well, with any space removed.
 public static class MoneyFormat
@@ -37,13 +37,8 @@ public static class MoneyFormat
             value /= 1000;
             tier++;
         }
-        value = Math.Round(value, 2, MidpointRounding.AwayFromZero);
-        if (value >= 1000)
-        {
-            // 999.999 rounds up to the next suffix
-            value /= 1000;
-            tier++;
-        }
+        // cut (not rounded) to 2 decimals: 99,999 minerals show 99.99 K, and 999.6 money never shows as 1 K
+        value = Math.Floor(value * 100 + 1e-9) / 100;
         if (value == 0)
         {
             return "0";
