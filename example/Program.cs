@@ -84,17 +84,7 @@ public static class Program
         {
             return "no button to press at " + path;
         }
-        Host.Tap(button.gameObject);
-        try
-        {
-            button.onClick.Invoke();
-        }
-        catch (Exception e)
-        {
-            Host.Errors.Add(e.ToString());
-            Console.Error.WriteLine(e);
-        }
-        Host.Frame(Step);
+        Press(button.gameObject, button.onClick.Invoke);
         return "> press " + path;
     }
 
@@ -131,17 +121,24 @@ public static class Program
             return "no public method " + typeName + "." + method + (arg == null ? "()" : "(arg)");
         }
         object[] values = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-        Host.Tap(instances[index].gameObject);
+        Press(instances[index].gameObject, () => m.Invoke(instances[index], values));
+        return "> " + target + (arg == null ? "" : " " + arg);
+    }
+
+    // A tap on a UI element: what it calls runs, then one frame; an exception is logged as Unity's console does.
+    static void Press(GameObject selected, Action action)
+    {
+        Host.Tap(selected);
         try
         {
-            m.Invoke(instances[index], values);
+            action();
         }
-        catch (TargetInvocationException e)
+        catch (Exception e)
         {
-            Host.Errors.Add(e.InnerException.ToString());
-            Console.Error.WriteLine(e.InnerException);
+            Exception thrown = e is TargetInvocationException ? e.InnerException : e;
+            Host.Errors.Add(thrown.ToString());
+            Console.Error.WriteLine(thrown);
         }
         Host.Frame(Step);
-        return "> " + target + (arg == null ? "" : " " + arg);
     }
 }

@@ -33,7 +33,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { bools[name] = value; }
 
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
+        bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
 
         internal void Step(float deltaTime)
         {

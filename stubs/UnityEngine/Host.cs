@@ -319,8 +319,6 @@ namespace UnityEngine
             return r.handle;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) { routines.RemoveAll(r => r.owner == owner); }
-
         internal static void Invoke(MonoBehaviour owner, string method, float delay) { invokes.Add((owner, method, Time.Now + delay)); }
 
         static bool Ready(Routine r)

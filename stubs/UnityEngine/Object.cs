@@ -185,14 +185,11 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledState; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
 
         public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
     }
@@ -206,10 +203,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -237,11 +230,7 @@ namespace UnityEngine
             set { euler = new Vector3(Wrap(value.x), Wrap(value.y), Wrap(value.z)); }
         }
 
-        public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
-
         public void Rotate(Vector3 axis, float angle) { eulerAngles = euler + axis * angle; }
-
-        public void Rotate(Vector3 eulers) { eulerAngles = euler + eulers; }
 
         static float Wrap(float a)
         {
@@ -255,7 +244,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
     }
 
     // Copies a GameObject hierarchy with its components and their field values; references inside the copy point into the copy.
@@ -281,7 +269,6 @@ namespace UnityEngine
             t.localScale = source.transform.localScale;
             t.eulerAngles = source.transform.eulerAngles;
             ((RectTransform)t).anchoredPosition = ((RectTransform)source.transform).anchoredPosition;
-            ((RectTransform)t).sizeDelta = ((RectTransform)source.transform).sizeDelta;
             if (parent != null)
             {
                 t.parentTransform = parent;

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum LoopType { none, loop, pingPong }
+    public enum LoopType { none, loop }
 
     static readonly List<iTween> valueTos = new List<iTween>();
 
@@ -40,7 +40,7 @@ public class iTween : MonoBehaviour
         it.onupdate = args["onupdate"] as string;
         it.onupdatetarget = args["onupdatetarget"] as GameObject ?? target;
         it.duration = args.ContainsKey("time") ? Num(args["time"])
-            : args.ContainsKey("speed") ? Distance(it.from, it.to) / Num(args["speed"]) : 1f;
+            : args.ContainsKey("speed") ? Vector2.Distance((Vector2)it.from, (Vector2)it.to) / Num(args["speed"]) : 1f;
         if (float.IsNaN(it.duration)) it.duration = 0f;
         valueTos.Add(it);
     }
@@ -90,11 +90,6 @@ public class iTween : MonoBehaviour
         if (!done) return;
         if (loop == LoopType.none || duration <= 0f) { Stop(); return; }
         elapsed %= duration;
-        if (loop == LoopType.pingPong)
-        {
-            startAngles = new Vector3(s.x + turn.x, s.y + turn.y, s.z + turn.z);
-            turn = new Vector3(-turn.x, -turn.y, -turn.z);
-        }
         transform.eulerAngles = startAngles;
     }
 
@@ -112,19 +107,7 @@ public class iTween : MonoBehaviour
 
     static object Lerp(object a, object b, float k)
     {
-        if (a is Color ca && b is Color cb)
-            return new Color(ca.r + (cb.r - ca.r) * k, ca.g + (cb.g - ca.g) * k, ca.b + (cb.b - ca.b) * k, ca.a + (cb.a - ca.a) * k);
-        Vector2 va = (Vector2)a, vb = (Vector2)b;
-        return new Vector2(va.x + (vb.x - va.x) * k, va.y + (vb.y - va.y) * k);
+        if (a is Color ca && b is Color cb) return Color.LerpUnclamped(ca, cb, k);
+        return Vector2.LerpUnclamped((Vector2)a, (Vector2)b, k);
     }
-
-    static float Distance(object a, object b)
-    {
-        if (a is Color ca && b is Color cb)
-            return (float)Math.Sqrt(Sq(cb.r - ca.r) + Sq(cb.g - ca.g) + Sq(cb.b - ca.b) + Sq(cb.a - ca.a));
-        Vector2 va = (Vector2)a, vb = (Vector2)b;
-        return (float)Math.Sqrt(Sq(vb.x - va.x) + Sq(vb.y - va.y));
-    }
-
-    static float Sq(float x) { return x * x; }
 }
