@@ -74,8 +74,6 @@ public class BusinessUI : MonoBehaviour
 
         purchasedNameText.text = info.Name;
         levelText.text = LocalizationManager.instace.TranslateDynamicText("Dynamic.Level", ": " + info.BusinessCount);
-        botsProducedText.text = LocalizationManager.instace.TranslateDynamicText("Dynamic.Bots", " " + MoneyFormat.Default(Math.Floor(info.BotsProduced)));
-        progressBar.fillAmount = businessHandler.CycleProgress;
 
         UpdateManagerEntry();
 

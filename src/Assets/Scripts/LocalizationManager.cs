@@ -24,13 +24,10 @@ public class LocalizationManager : MonoBehaviour
             language = "English";
         }
         LoadTexts(language);
-        RaiseUpdateTranslation();
-    }
-
-    private void Start()
-    {
-        // Objects enabled after this one in the same scene subscribe after Awake: give them the texts too
-        RaiseUpdateTranslation();
+        if (OnUpdateTranslation != null)
+        {
+            OnUpdateTranslation();
+        }
     }
 
     // Resources/Localization/<Language>: one "key=value" a line, the value as written up to the line end;
@@ -58,14 +55,6 @@ public class LocalizationManager : MonoBehaviour
                 continue;
             }
             texts[line.Substring(0, separator).Trim()] = line.Substring(separator + 1);
-        }
-    }
-
-    private void RaiseUpdateTranslation()
-    {
-        if (OnUpdateTranslation != null)
-        {
-            OnUpdateTranslation();
         }
     }
 

@@ -3,7 +3,7 @@ using System.Globalization;
 
 // Short money text: at most 2 decimals (cut, not rounded), then K, M, B, T, aa, ab ... per 1000.
 // Default "1.5 K" (space before the suffix); NoSpaceAfter "1.5K" (no space after the number);
-// NoSpaceATAll "1.5K" as well, with any space removed.
+// NoSpaceATAll "1.5K" as well.
 public static class MoneyFormat
 {
     private static readonly string[] namedSuffixes = { "", "K", "M", "B", "T" };
@@ -20,7 +20,7 @@ public static class MoneyFormat
 
     public static string NoSpaceATAll(double amount)
     {
-        return Format(amount, "").Replace(" ", "");
+        return Format(amount, "");
     }
 
     private static string Format(double amount, string space)
