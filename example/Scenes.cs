@@ -286,6 +286,11 @@ public static class Scenes
         boosters.doubleFabricsBotsBtn.onClick.AddListener(boosters.DoubleFabricsRobots);
         boosters.doubleCargoSpeedBtn.onClick.AddListener(boosters.DoubleCargoSpeed);
         ui.skipOnePlanetBtn.onClick.AddListener(boosters.AutoSkipOnePlanet);
+        ui.getPrestigeBtn.onClick.AddListener(boosters.GetPrestigeClick);
+        ui.rewardFactoryBtn.AddComponent<Button>();
+        ui.rewardCargoBtn.AddComponent<Button>().onClick.AddListener(() => ads.PlayRewardedAd("cargoUpgrade"));
+        ui.getCashAdBtn.onClick.AddListener(() => ads.PlayRewardedAd("superCash"));
+        ui.getx2GoldAdBtn.onClick.AddListener(() => ads.PlayRewardedAd("doubleIdleGold"));
 
         GameObject tutorialObj = Obj("Tutorial", canvas);
         tutorialObj.tag = "tutorial";

@@ -80,6 +80,23 @@ public class PlanetTests : Game
         Assert.Equal("Level: 11", UI.cargoCurrentLevel.text);
     }
 
+    [Fact]
+    public void CargoUpgradeLandingOnABonusLevelDoublesOnce()
+    {
+        Launch();
+        for (int i = 0; i < 4; i++) Key(KeyCode.K);
+        Tap("Cargo.OpenCargoShop");
+        Tap("Cargo.CargoXWhat", "4");
+        Tap("Cargo.UpgradeCargoShip");
+        Assert.Equal(25, G.CargoLevel);
+        Assert.Equal(100 * Math.Pow(1.05, 24) * 4, G.CargoTransferAmount, 2);
+        Key(KeyCode.K);
+        Tap("Cargo.CargoXWhat", "1");
+        Tap("Cargo.UpgradeCargoShip");
+        Assert.Equal(100 * Math.Pow(1.05, 25) * 4, G.CargoTransferAmount, 2);
+        Assert.Equal("1.35 K", UI.loadCapTxt.text);
+    }
+
     // Level prices (first * 1.18^level) for x1, x10, x50 (too dear with 10 K: not enough gold), xMax (what the money buys).
     [Theory]
     [InlineData("Planets.OpenBotsUpgradePanel", "Planets.BotsXWhat", "Planets.BuyBotsUpgrade", 10, 1, 1)]
@@ -143,14 +160,15 @@ public class PlanetTests : Game
     }
 
     [Theory]
-    [InlineData(11)]
-    [InlineData(21)]
-    [InlineData(31)]
-    [InlineData(41)]
-    public void NewAreaSwitchesThePictures(int planet)
+    [InlineData(11, "1 aa")]
+    [InlineData(21, "10 ad")]
+    [InlineData(31, "100 ag")]
+    [InlineData(41, "1 ak")]
+    public void NewAreaSwitchesThePictures(int planet, string minerals)
     {
         Launch();
         G.SetPlanetNr(planet - 1);
+        for (int i = 2; i < planet; i++) G.IncreasePlanetLevel(G.PlanetMineralsMaxMultiplier);
         Tap("Planets.GoToNewPlanet");
         Wait(3);
         Planets p = Planets.instance;
@@ -160,6 +178,7 @@ public class PlanetTests : Game
         Assert.Same(bg, p.newAreaBg.sprite);
         Assert.Equal(1, p.newAreaBg.color.a);
         Assert.All(p.clouds, c => Assert.Same(clouds, c.sprite));
+        Assert.Equal("Resources: " + minerals, UI.mineralsLeftInPlanet.text);
     }
 
     [Fact]

@@ -122,6 +122,8 @@ public class StartTests : Game
         Assert.False(PanelOpen("WelcomeBackPanel")); // back at once: no welcome
     }
 
+    const string PrestigePath = "Canvas/DialogPanels/Prestige/getPrestigeBtn";
+
     [Fact]
     public void PrestigeOffersOnceAndRestartsWithRaisedPoints()
     {
@@ -129,6 +131,10 @@ public class StartTests : Game
         Launch();
         Assert.True(BalanceReader.connected);
         Assert.False(GameUI.instance.prestigeBtn.activeSelf);
+        Tap("GameUI.PrestigeOn");
+        Assert.StartsWith("no button", Program.Press(PrestigePath)); // below the prestige cost
+        Assert.Equal(1, G.PrestigeLevel);
+        Tap("GameUI.DialogClose");
 
         Key(KeyCode.M);
         Wait(1);
@@ -137,7 +143,7 @@ public class StartTests : Game
         Assert.True(GameUI.instance.getPrestigeBtn.interactable);
 
         GameUI old = GameUI.instance;
-        Tap("Boosters.GetPrestigeClick");
+        Program.Press(PrestigePath);
         Wait(1);
         Assert.NotSame(old, GameUI.instance);
         Assert.Equal(1, Host.CurrentScene);

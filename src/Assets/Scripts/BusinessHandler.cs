@@ -177,11 +177,8 @@ public class BusinessHandler : MonoBehaviour
         GameUI.instance.upgradeBtn.onClick.AddListener(UpgradeButtonClick);
 
         Button rewardButton = GameUI.instance.rewardFactoryBtn.GetComponent<Button>();
-        if (rewardButton != null)
-        {
-            rewardButton.onClick.RemoveAllListeners();
-            rewardButton.onClick.AddListener(WatchAdForUpgrade);
-        }
+        rewardButton.onClick.RemoveAllListeners();
+        rewardButton.onClick.AddListener(WatchAdForUpgrade);
 
         WireXWhatButton(GameUI.instance.expandBtn, 1);
         WireXWhatButton(GameUI.instance.expandBtn10, 2);

@@ -139,7 +139,7 @@ public class Cargo : MonoBehaviour
             for (int i = GameHandler.instance.BonusGivingIndexCargo; i < GameHandler.instance.BonusGiverCargo.Length; i++)
             {
 
-                if (GameHandler.instance.CargoLevel > GameHandler.instance.BonusGiverCargo[i])
+                if (GameHandler.instance.CargoLevel >= GameHandler.instance.BonusGiverCargo[i])
                 {
                     bonusCount++; // levels after needed bonus changing
                 }

@@ -39,6 +39,11 @@ public static class MoneyFormat
         }
         // cut (not rounded) to 2 decimals: 99,999 minerals show 99.99 K, and 999.6 money never shows as 1 K
         value = Math.Floor(value * 100 + 1e-9) / 100;
+        if (value >= 1000)
+        {
+            value /= 1000;
+            tier++;
+        }
         if (value == 0)
         {
             return "0";
