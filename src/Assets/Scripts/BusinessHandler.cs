@@ -194,11 +194,6 @@ public class BusinessHandler : MonoBehaviour
 
     private void WireXWhatButton(Button button, int i)
     {
-        if (button == null)
-        {
-            return;
-        }
-
         button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() => FactoryXWhat(i));
     }
