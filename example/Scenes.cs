@@ -291,6 +291,7 @@ public static class Scenes
         ui.rewardCargoBtn.AddComponent<Button>().onClick.AddListener(() => ads.PlayRewardedAd("cargoUpgrade"));
         ui.getCashAdBtn.onClick.AddListener(() => ads.PlayRewardedAd("superCash"));
         ui.getx2GoldAdBtn.onClick.AddListener(() => ads.PlayRewardedAd("doubleIdleGold"));
+        Child<Button>("collectBtn", panel["WelcomeBackPanel"]).onClick.AddListener(ui.CloseWelcomeBack);
 
         GameObject tutorialObj = Obj("Tutorial", canvas);
         tutorialObj.tag = "tutorial";

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.UI;
@@ -148,6 +149,15 @@ public class DialogTests : Game
         Assert.Null(Notice("Boosters ended"));
         Program.Command("resume");
         Assert.Empty(NotificationManager.Pending);
+
+        G.SetCurrentPlanetMinerals(1);
+        Wait(12);
+        Tap("Planets.GoToNewPlanet");
+        Tap("Planets.UnlockManager"); // a new planet with no bots yet, and no factory managers
+        bool paused = Task.Run(() => Program.Command("pause")).Wait(10000);
+        if (!paused) G.SetCurrentPlanetMinerals(0); // else the quit after the test would hang as well
+        Assert.True(paused);
+        Assert.Null(Notice("Planet run out of minerals!"));
     }
 
     [Fact]

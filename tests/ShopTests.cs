@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Facebook.Unity;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -205,6 +206,10 @@ public class ShopTests : Game
         Scenes.InterstitialVersion = true;
         InterstitialAd.ShownCount = 0;
         Launch();
+        Assert.Equal(180, AdManager.instance.bottomPanel.anchoredPosition.y);
+        var banner = (BannerView)typeof(AdManager).GetField("bannerView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdManager.instance);
+        banner.LoadAd(new AdRequest.Builder().Build()); // the banner refreshes
+        Wait(1);
         Assert.Equal(180, AdManager.instance.bottomPanel.anchoredPosition.y);
         Assert.Equal(60, G.adsInterval);
         Tap("GameUI.MenuButtonClick");

@@ -112,7 +112,8 @@ public class StartTests : Game
         Assert.InRange(idle, 10, 10.2); // 0.1 a second: 1 bot, load 1, 10 s a dig
         Assert.InRange(minerals - G.CurrentPlanetMinerals, 10, 10.2);
         Assert.InRange(G.businessHandlers[0].BusinessInfo.BotsProduced - bots, 25, 25.5); // 1 bot each 4 s
-        Tap("GameUI.CloseWelcomeBack");
+        Program.Press("Canvas/DialogPanels/WelcomeBackPanel/collectBtn");
+        Program.Press("Canvas/DialogPanels/WelcomeBackPanel/collectBtn"); // tapped again while the panel closes
         Assert.InRange(G.CurrentMoneyBalance - before, idle, idle + 1);
 
         double money = G.CurrentMoneyBalance;

@@ -1075,6 +1075,7 @@ public class GameUI : MonoBehaviour
     public void CloseWelcomeBack()
     {
         GameHandler.instance.AddToMoneyBalance(idleMoney);
+        idleMoney = 0;
         DialogClose();
     }
     public double GetIdleMoney()

@@ -413,6 +413,7 @@ public class AdManager : MonoBehaviour
     void HandleOnAdLoaded(object sender, System.EventArgs e)
     {
         bannerView.Show();
+        bannerView.OnAdLoaded -= HandleOnAdLoaded;
         bannerShown = true;
     }
 

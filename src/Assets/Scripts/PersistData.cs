@@ -115,6 +115,10 @@ public class PersistData : MonoBehaviour {
                 double daysInFuture = 0;
                 int planetSkips = GameData.SkipPlanets;
                 double planetMineralsMax = GameData.PlanetMineralsMax;
+                if (botsInThisPlanet == 0 && fabricsPerSecond == 0)
+                {
+                    return; // nothing mines this planet, it never runs out
+                }
                 while (mineralsLeftInPlanet>0)
                 {
                     if ((mineralsLeftInPlanet - (mineralsMinedInSecond*botsInThisPlanet)) >0)
