@@ -335,8 +335,8 @@ public class Boosters : MonoBehaviour
 		System.Globalization.NumberFormatInfo currentCulturesNumberInfo = new System.Globalization.NumberFormatInfo();
 		currentCulturesNumberInfo.NumberDecimalSeparator = ",";
 
-		string[] values = BalanceReader.balanceLines[1].Split(new string[] { ";" }, System.StringSplitOptions.None);
-		string[] txts = BalanceReader.balanceLines[3].Split(new string[] { ";" }, System.StringSplitOptions.None);
+		string[] businessParse = BalanceReader.balanceLines[1].Split(new string[] { ";" }, System.StringSplitOptions.None);
+		string[] newBusinessParse = BalanceReader.balanceLines[3].Split(new string[] { ";" }, System.StringSplitOptions.None);
 
 		for (int i = 0; i < 25; i++)
 		{
@@ -347,9 +347,9 @@ public class Boosters : MonoBehaviour
 				GameHandler.instance.businessHandlers[i].BusinessInfo.BonusGivingLevelBots = 0; 
 				GameHandler.instance.businessHandlers[i].BusinessInfo.ManagerUnlocked = false;
 				GameHandler.instance.businessHandlers[i].BusinessInfo.TotalBundles = 1;
-				GameHandler.instance.businessHandlers[i].BusinessInfo.BaseCost = GameHandler.instance.businessHandlers[i - 1].BusinessInfo.BaseCost * double.Parse(txts[0], currentCulturesNumberInfo);
-				GameHandler.instance.businessHandlers[i].BusinessInfo.TimerInSeconds = int.Parse(values[3]);
-				GameHandler.instance.businessHandlers[i].BusinessInfo.BaseProfit = GameHandler.instance.businessHandlers[i - 1].BusinessInfo.BaseProfit * double.Parse(txts[1], currentCulturesNumberInfo);
+				GameHandler.instance.businessHandlers[i].BusinessInfo.BaseCost = GameHandler.instance.businessHandlers[i - 1].BusinessInfo.BaseCost * double.Parse(newBusinessParse[0], currentCulturesNumberInfo);
+				GameHandler.instance.businessHandlers[i].BusinessInfo.TimerInSeconds = int.Parse(businessParse[3]);
+				GameHandler.instance.businessHandlers[i].BusinessInfo.BaseProfit = GameHandler.instance.businessHandlers[i - 1].BusinessInfo.BaseProfit * double.Parse(newBusinessParse[1], currentCulturesNumberInfo);
 			}
 			else
 			{
@@ -358,34 +358,34 @@ public class Boosters : MonoBehaviour
 				GameHandler.instance.businessHandlers[i].BusinessInfo.BonusGivingLevelBots = 0;
 				GameHandler.instance.businessHandlers[i].BusinessInfo.ManagerUnlocked = false;
 				GameHandler.instance.businessHandlers[i].BusinessInfo.TotalBundles = 1;
-				GameHandler.instance.businessHandlers[i].BusinessInfo.BaseCost = double.Parse(values[1], currentCulturesNumberInfo);
-				GameHandler.instance.businessHandlers[i].BusinessInfo.TimerInSeconds = int.Parse(values[3]);
-				GameHandler.instance.businessHandlers[i].BusinessInfo.BaseProfit = double.Parse(values[5], currentCulturesNumberInfo);
+				GameHandler.instance.businessHandlers[i].BusinessInfo.BaseCost = double.Parse(businessParse[1], currentCulturesNumberInfo);
+				GameHandler.instance.businessHandlers[i].BusinessInfo.TimerInSeconds = int.Parse(businessParse[3]);
+				GameHandler.instance.businessHandlers[i].BusinessInfo.BaseProfit = double.Parse(businessParse[5], currentCulturesNumberInfo);
 			}
 		}
 
-		string[] cargoS = BalanceReader.balanceLines[6].Split(new string[] { ";" }, System.StringSplitOptions.None);
+		string[] cargoParse = BalanceReader.balanceLines[6].Split(new string[] { ";" }, System.StringSplitOptions.None);
 		GameHandler.instance.CargoManagerChange(false);
-		GameHandler.instance.SetCargoInitialPrice(double.Parse(cargoS[0], currentCulturesNumberInfo));
-		GameHandler.instance.SetMaxCargoTransfer(double.Parse(cargoS[2]));
-		GameHandler.instance.SetCargoSpeed(float.Parse(cargoS[4], currentCulturesNumberInfo));
-		GameHandler.instance.SetCargoLoadSpeed(float.Parse(cargoS[6], currentCulturesNumberInfo));
-		GameHandler.instance.SetCargoManagerPrice(double.Parse(cargoS[8], currentCulturesNumberInfo));
+		GameHandler.instance.SetCargoInitialPrice(double.Parse(cargoParse[0], currentCulturesNumberInfo));
+		GameHandler.instance.SetMaxCargoTransfer(double.Parse(cargoParse[2]));
+		GameHandler.instance.SetCargoSpeed(float.Parse(cargoParse[4], currentCulturesNumberInfo));
+		GameHandler.instance.SetCargoLoadSpeed(float.Parse(cargoParse[6], currentCulturesNumberInfo));
+		GameHandler.instance.SetCargoManagerPrice(double.Parse(cargoParse[8], currentCulturesNumberInfo));
 
 
 		GameHandler.instance.SetCargoLevel(1);
 		GameHandler.instance.SetCargoBonusGivingLevelIndex(0);
 
-		string[] planetS = BalanceReader.balanceLines[12].Split(new string[] { ";" }, System.StringSplitOptions.None);
-		GameHandler.instance.SetPlanetLevel(double.Parse(planetS[0], currentCulturesNumberInfo));
+		string[] planetParse = BalanceReader.balanceLines[12].Split(new string[] { ";" }, System.StringSplitOptions.None);
+		GameHandler.instance.SetPlanetLevel(double.Parse(planetParse[0], currentCulturesNumberInfo));
 		GameHandler.instance.SetCurrentPlanetMinerals(GameHandler.instance.PlanetMineralsMax);
 		GameHandler.instance.SetPlanetNr(1);
 		GameHandler.instance.SetBotsInPlanets(1);
 		GameHandler.instance.SetActiveBots(1);
 
-		string[] bots = BalanceReader.balanceLines[9].Split(new string[] { ";" }, System.StringSplitOptions.None);
-		GameHandler.instance.SetBotsInitialPrice(double.Parse(bots[0], currentCulturesNumberInfo));
-		GameHandler.instance.SetBotsDiggingSpeed(float.Parse(bots[2], currentCulturesNumberInfo));
+		string[] botsParse = BalanceReader.balanceLines[9].Split(new string[] { ";" }, System.StringSplitOptions.None);
+		GameHandler.instance.SetBotsInitialPrice(double.Parse(botsParse[0], currentCulturesNumberInfo));
+		GameHandler.instance.SetBotsDiggingSpeed(float.Parse(botsParse[2], currentCulturesNumberInfo));
 		GameHandler.instance.SetBotsAnimationSpeedMultiplier(7.4f / GameHandler.instance.BotMiningTime);
 		GameHandler.instance.SetBotsLoadCap(1);
 		GameHandler.instance.SetBotsMoveSpeed(2);
