@@ -86,7 +86,7 @@ public class PersistData : MonoBehaviour {
 
                 double timeOfCargoWork = 0;
 
-                double businessLoadingTime = 0;
+                double loadingBusinesses = 0;
                 double fabricsPerSecond = 0;
                 double fabricsFromBoost = 0;
 
@@ -102,10 +102,10 @@ public class PersistData : MonoBehaviour {
                     }
                     if ((business.BusinessCount > 0) && (business.BotsProduced < GameData.CargoTransferAmount))
                     {
-                        businessLoadingTime++;
+                        loadingBusinesses++;
                     }
                 }
-                timeOfCargoWork = ((GameData.CargoTransferAmount / GameData.CargoLoadSpeed) * 2) + (4.305f / GameData.CargoSpeed * (businessLoadingTime - 1)) + 2.625f / GameData.CargoSpeed + 3.6f / GameData.CargoSpeed + 2.1f / GameData.CargoSpeed + 8.25f / GameData.CargoSpeed + ((0.8f * (businessLoadingTime - 1)) * 1.5f / GameData.CargoSpeed);
+                timeOfCargoWork = ((GameData.CargoTransferAmount / GameData.CargoLoadSpeed) * 2) + (4.305f / GameData.CargoSpeed * (loadingBusinesses - 1)) + 2.625f / GameData.CargoSpeed + 3.6f / GameData.CargoSpeed + 2.1f / GameData.CargoSpeed + 8.25f / GameData.CargoSpeed + ((0.8f * (loadingBusinesses - 1)) * 1.5f / GameData.CargoSpeed);
                 botsDeliveredPerSecond = GameData.CargoTransferAmount / timeOfCargoWork;
                 fabricsFromBoost = GameData.DoubleFabrics;
                 double boosterTime = GameData.DoubleFabricsTimer;
@@ -612,30 +612,30 @@ public class PersistData : MonoBehaviour {
             return;
         }
         double timeOfCargoWork = 0;
-        double banknotskipinthisplanet = 0;
+        double botsInBusinesses = 0;
         double secondsPassed = 0;
         double secondsMined = 0;
 
         if (GameData.CargoManager || GameData.PlanetManager)
         {
 
-            int temp = 0;
-            double fabricsPerSecond = 0;
-            double fabricsFromBoost2 = 0;
+            int loadingBusinesses = 0;
+            double botsDeliveredPerSecond = 0;
+            double botsInCargo = 0;
             foreach (BusinessModel bussines in GameData.Businesses)
             {
-                banknotskipinthisplanet += bussines.BotsProduced;
+                botsInBusinesses += bussines.BotsProduced;
                 if ((bussines.BusinessCount > 0) && (bussines.BotsProduced < GameData.CargoTransferAmount))
                 {
-                    temp++;
+                    loadingBusinesses++;
                 }
             }
-            if (temp < GameData.Businesses.Count)
+            if (loadingBusinesses < GameData.Businesses.Count)
             {
-                temp++;
+                loadingBusinesses++;
             }
 
-            timeOfCargoWork = ((GameData.CargoTransferAmount / GameData.CargoLoadSpeed) * 2) + (4.305f / GameData.CargoSpeed * (temp - 1)) + 2.625f / GameData.CargoSpeed + 3.6f / GameData.CargoSpeed + 2.1f / GameData.CargoSpeed + 8.25f / GameData.CargoSpeed + ((0.8f * (temp - 1)) * 1.5f / GameData.CargoSpeed);
+            timeOfCargoWork = ((GameData.CargoTransferAmount / GameData.CargoLoadSpeed) * 2) + (4.305f / GameData.CargoSpeed * (loadingBusinesses - 1)) + 2.625f / GameData.CargoSpeed + 3.6f / GameData.CargoSpeed + 2.1f / GameData.CargoSpeed + 8.25f / GameData.CargoSpeed + ((0.8f * (loadingBusinesses - 1)) * 1.5f / GameData.CargoSpeed);
             if (GameData.CargoManager)
             {
                 GameData.ActiveBots += (int)(idleTime / (timeOfCargoWork / GameData.DoubleCargoSpeed));
@@ -645,16 +645,16 @@ public class PersistData : MonoBehaviour {
             {
                 if (GameData.CargoManager)
                 {
-                    fabricsPerSecond = GameData.CargoTransferAmount / (timeOfCargoWork / GameData.DoubleCargoSpeed);
+                    botsDeliveredPerSecond = GameData.CargoTransferAmount / (timeOfCargoWork / GameData.DoubleCargoSpeed);
                 }
 
-                if (fabricsPerSecond > fabricsOneSec)
+                if (botsDeliveredPerSecond > fabricsOneSec)
                 {
-                    fabricsFromBoost2 = fabricsOneSec;
+                    botsInCargo = fabricsOneSec;
                 }
                 else
                 {
-                    fabricsFromBoost2 = fabricsPerSecond;
+                    botsInCargo = botsDeliveredPerSecond;
                 }
                 if (GameData.PlanetManager)
                 {
@@ -668,22 +668,22 @@ public class PersistData : MonoBehaviour {
 
                         if (GameData.CargoManager)
                         {
-                            GameData.BotsInPlanet += fabricsFromBoost2;
+                            GameData.BotsInPlanet += botsInCargo;
 
-                            double test2 = fabricsFromBoost2;
+                            double botsToTake = botsInCargo;
                             for (int i = (GameData.Businesses.Count - 1); i >= 0; i--)
                             {
-                                if (test2 >= GameData.Businesses[i].BotsProduced)
+                                if (botsToTake >= GameData.Businesses[i].BotsProduced)
                                 {
-                                    test2 -= GameData.Businesses[i].BotsProduced;
+                                    botsToTake -= GameData.Businesses[i].BotsProduced;
                                     GameData.Businesses[i].BotsProduced = 0;
                                 }
                                 else
                                 {
-                                    GameData.Businesses[i].BotsProduced -= test2;
-                                    test2 = 0;
+                                    GameData.Businesses[i].BotsProduced -= botsToTake;
+                                    botsToTake = 0;
                                 }
-                                if (test2 == 0) { break; }
+                                if (botsToTake == 0) { break; }
                             }
                         }
                         secondsMined++;
@@ -700,22 +700,22 @@ public class PersistData : MonoBehaviour {
                         //assing bots to new planet
                         if (GameData.CargoManager)
                         {
-                            GameData.BotsInPlanet += fabricsFromBoost2;
+                            GameData.BotsInPlanet += botsInCargo;
 
-                            double test = fabricsFromBoost2;
+                            double botsToTake = botsInCargo;
                             for (int i = (GameData.Businesses.Count - 1); i >= 0; i--)
                             {
-                                if (test >= GameData.Businesses[i].BotsProduced)
+                                if (botsToTake >= GameData.Businesses[i].BotsProduced)
                                 {
-                                    test -= GameData.Businesses[i].BotsProduced;
+                                    botsToTake -= GameData.Businesses[i].BotsProduced;
                                     GameData.Businesses[i].BotsProduced = 0;
                                 }
                                 else
                                 {
-                                    GameData.Businesses[i].BotsProduced -= test;
-                                    test = 0;
+                                    GameData.Businesses[i].BotsProduced -= botsToTake;
+                                    botsToTake = 0;
                                 }
-                                if (test == 0) { break; }
+                                if (botsToTake == 0) { break; }
                             }
                         }
                     }
@@ -852,16 +852,16 @@ public class PersistData : MonoBehaviour {
 
     private double GetBots(double idleTime)
     {
-        double temp = 0;
+        double botsTotal = 0;
         for (double i = 0; idleTime > i; i++)
         {
             foreach (BusinessModel business in GameData.Businesses)
             {
                 if (business.ManagerUnlocked == true)
                 {
-                    double banknot = (business.BaseProfit * business.TotalBundles * GameData.DoubleFabrics) / business.TimerInSeconds;
-                    business.BotsProduced += banknot;
-                    temp += banknot;
+                    double botsMade = (business.BaseProfit * business.TotalBundles * GameData.DoubleFabrics) / business.TimerInSeconds;
+                    business.BotsProduced += botsMade;
+                    botsTotal += botsMade;
                 }
             }
             if (GameData.DoubleFabrics == 2)
@@ -873,7 +873,7 @@ public class PersistData : MonoBehaviour {
                 }
             }
         }
-        return temp;
+        return botsTotal;
     }
 
     public double GetMoney()
