@@ -953,7 +953,7 @@ public class GameUI : MonoBehaviour
             foreach (ChipsModel cm in GameHandler.instance.Chips)
             {
 
-                GameObject chipDiab = (GameObject)Instantiate(ChipUsePrefab);
+                GameObject chipDiab = Instantiate(ChipUsePrefab);
                 System.TimeSpan t = System.TimeSpan.FromSeconds(cm.time);
                 string timee = string.Empty;
                 if (cm.time < 3600)

@@ -97,11 +97,11 @@ public class BusinessUI : MonoBehaviour
             GameUI.instance.upgradePanelProgressTxt.text = LocalizationManager.instace.TranslateDynamicText("Dynamic.NextBoost", " " + bonusLevels[index]);
             if (index > 0)
             {
-                GameUI.instance.upgradePanelProgressBar.fillAmount = (float)(info.BusinessCount - bonusLevels[index - 1]) / (float)(bonusLevels[index] - bonusLevels[index - 1]);
+                GameUI.instance.upgradePanelProgressBar.fillAmount = (float)(info.BusinessCount - bonusLevels[index - 1]) / (bonusLevels[index] - bonusLevels[index - 1]);
             }
             else
             {
-                GameUI.instance.upgradePanelProgressBar.fillAmount = (float)info.BusinessCount / (float)bonusLevels[index];
+                GameUI.instance.upgradePanelProgressBar.fillAmount = (float)info.BusinessCount / bonusLevels[index];
             }
         }
     }

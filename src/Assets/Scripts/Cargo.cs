@@ -260,11 +260,11 @@ public class Cargo : MonoBehaviour
         GameUI.instance.cargoUpgradePanelProgressTxt.text = LocalizationManager.instace.TranslateDynamicText("Dynamic.NextBoost", " " + GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo]);
         if (GameHandler.instance.BonusGivingIndexCargo > 0)
         {
-            GameUI.instance.cargoUpgradePanelProgressBar.fillAmount = (float)(GameHandler.instance.CargoLevel - GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo - 1]) / (float)(GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo] - GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo - 1]);
+            GameUI.instance.cargoUpgradePanelProgressBar.fillAmount = (float)(GameHandler.instance.CargoLevel - GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo - 1]) / (GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo] - GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo - 1]);
         }
         else
         {
-            GameUI.instance.cargoUpgradePanelProgressBar.fillAmount = (float)GameHandler.instance.CargoLevel / (float)GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo];
+            GameUI.instance.cargoUpgradePanelProgressBar.fillAmount = (float)GameHandler.instance.CargoLevel / GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGivingIndexCargo];
         }
         if (GameHandler.instance.CargoLevel >= GameHandler.instance.BonusGiverCargo[GameHandler.instance.BonusGiverCargo.Length - 1])
         {
@@ -479,7 +479,7 @@ public class Cargo : MonoBehaviour
                         if (GameHandler.instance.CargoTransferAmount - GameHandler.instance.TakenCargo >= GameHandler.instance.businessHandlers[i].BusinessInfo.BotsProduced)
                         {
                             cargoShip.GetComponent<Animator>().SetBool("fly", false);
-                            yield return new WaitForSeconds((float)GameHandler.instance.businessHandlers[i].BusinessInfo.BotsProduced / (float)(GameHandler.instance.CargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed));
+                            yield return new WaitForSeconds((float)GameHandler.instance.businessHandlers[i].BusinessInfo.BotsProduced / (GameHandler.instance.CargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed));
 
                             GameHandler.instance.AddTakenCargo(GameHandler.instance.businessHandlers[i].BusinessInfo.BotsProduced);
 
@@ -489,7 +489,7 @@ public class Cargo : MonoBehaviour
                         {
                             cargoShip.GetComponent<Animator>().SetBool("fly", false);
                             double tmp = GameHandler.instance.CargoTransferAmount;
-                            yield return new WaitForSeconds((float)(tmp - GameHandler.instance.TakenCargo) / (float)(GameHandler.instance.CargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed));
+                            yield return new WaitForSeconds((float)(tmp - GameHandler.instance.TakenCargo) / (GameHandler.instance.CargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed));
 
                             GameHandler.instance.businessHandlers[i].AddBotsProduced(-(tmp - GameHandler.instance.TakenCargo));
                             
@@ -625,7 +625,7 @@ public class Cargo : MonoBehaviour
                                 {
                                     if (box.activeSelf)
                                     {
-                                        yield return new WaitForSeconds((float)(GameHandler.instance.TakenCargo / (GameHandler.instance.CargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed)) / (float)boxes);
+                                        yield return new WaitForSeconds((float)(GameHandler.instance.TakenCargo / (GameHandler.instance.CargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed)) / boxes);
                                         box.SetActive(false);
 
                                         GameHandler.instance.AddBotsToPlanet(GameHandler.instance.TakenCargo / boxes);

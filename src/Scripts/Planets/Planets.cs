@@ -374,13 +374,13 @@ public class Planets : MonoBehaviour
             
             
             addBotsMiningTime = newBotDiggingTime;
-            float finalCalculation = (float)GameHandler.instance.BotsLoadCap* Mathf.Pow(GameHandler.instance.BotsLoadCapMultiplier, timesMultiplyLoadCap) / newBotDiggingTime - diggingSpeed;
+            float finalCalculation = GameHandler.instance.BotsLoadCap* Mathf.Pow(GameHandler.instance.BotsLoadCapMultiplier, timesMultiplyLoadCap) / newBotDiggingTime - diggingSpeed;
             addBotsMoveSpeed = finalCalculation / 0.4f * 8;
             
 
             addDiggingSpeedDisplay = finalCalculation / 0.4f;
 
-            addBotsLoadCapacity = (float)GameHandler.instance.BotsLoadCap * Mathf.Pow(2, timesMultiplyLoadCap) - (float)GameHandler.instance.BotsLoadCap;
+            addBotsLoadCapacity = GameHandler.instance.BotsLoadCap * Mathf.Pow(2, timesMultiplyLoadCap) - GameHandler.instance.BotsLoadCap;
             
 
             GameUI.instance.nextbotsloadCapTxt.text = "+" + (MoneyFormat.Default(addBotsLoadCapacity));
