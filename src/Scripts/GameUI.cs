@@ -855,7 +855,7 @@ public class GameUI : MonoBehaviour
         else
         {
             skipOnePlanetBtn.interactable = false;
-            howMuchTakenSkipPlanetTxt.text = "<color=" + "#00FB41FF>" + GameHandler.instance.SkipPlanets + "/5" + "</color>";
+            howMuchTakenSkipPlanetTxt.text = "<color=#00FB41FF>" + GameHandler.instance.SkipPlanets + "/5</color>";
         }
         ShowDialog();
     }
@@ -1248,12 +1248,12 @@ public class GameUI : MonoBehaviour
         if (showPrestigeCost > GameHandler.instance.PlayerWorth)
         {
             getPrestigeBtn.interactable = false;
-            getPrestigeBtnText.text = "<color=" + "#FF0007FF>" + LocalizationManager.instace.TranslateDynamicText("Dynamic.RevNeeded") + " " + MoneyFormat.NoSpaceATAll(showPrestigeCost) + "</color>";
+            getPrestigeBtnText.text = "<color=#FF0007FF>" + LocalizationManager.instace.TranslateDynamicText("Dynamic.RevNeeded") + " " + MoneyFormat.NoSpaceATAll(showPrestigeCost) + "</color>";
         }
         else
         {
             getPrestigeBtn.interactable = true;
-            getPrestigeBtnText.text = "<color=" + "#00FB41FF>" + LocalizationManager.instace.TranslateDynamicText("Dynamic.RevNeeded") + " " + MoneyFormat.NoSpaceATAll(showPrestigeCost) + "</color>";
+            getPrestigeBtnText.text = "<color=#00FB41FF>" + LocalizationManager.instace.TranslateDynamicText("Dynamic.RevNeeded") + " " + MoneyFormat.NoSpaceATAll(showPrestigeCost) + "</color>";
         }
 
         currentPrestigePointsTxt.text = MoneyFormat.NoSpaceAfter(GameHandler.instance.PrestigePoints) + "x";

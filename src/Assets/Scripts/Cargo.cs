@@ -117,9 +117,8 @@ public class Cargo : MonoBehaviour
         }
         else if (GameHandler.instance.CanBuy(cargoPrice))
         {
-            double cost = -cargoPrice;
             UpgradeCargo();
-            GameHandler.instance.AddToMoneyBalance(cost);
+            GameHandler.instance.AddToMoneyBalance(-cargoPrice);
             UpdateCargoUpgradeUI();
         }
         else

@@ -176,8 +176,6 @@ public class Planets : MonoBehaviour
 
         if (GameHandler.instance.CanBuy(nextCost))
         {
-            double costSpent = -nextCost;
-
             GameHandler.instance.AddBotsLevel(GameHandler.instance.botslevelIncrement);
 
             if (GameHandler.instance.BotsLevel >= GameHandler.instance.BonusGiverPlanet[GameHandler.instance.BotsBonusLevelIndex])
@@ -208,7 +206,7 @@ public class Planets : MonoBehaviour
             GameHandler.instance.AddBotsMoveSpeed(addBotsMoveSpeed);
             GameHandler.instance.AddBotsDiggingSpeedDisplay(addDiggingSpeedDisplay);
 
-            GameHandler.instance.AddToMoneyBalance(costSpent);
+            GameHandler.instance.AddToMoneyBalance(-nextCost);
 
             GameHandler.instance.SetBotsAnimationSpeedMultiplier(animTime / GameHandler.instance.BotMiningTime);
 
@@ -286,7 +284,7 @@ public class Planets : MonoBehaviour
         GameUI.instance.botsUpgradeBtnTxt.text = MoneyFormat.Default(Math.Round(costToUpgrade));
         GameUI.instance.botsBuyxWhatTxt.text = "Level up x" + GameHandler.instance.botslevelIncrement;
         GameUI.instance.botsCurrentLevel.text = LocalizationManager.instace.TranslateDynamicText("Dynamic.Level",": " + GameHandler.instance.BotsLevel);
-        GameUI.instance.botsUpgradePanelProgressTxt.text = LocalizationManager.instace.TranslateDynamicText("Dynamic.NextBoost", " " + GameHandler.instance.BonusGiverPlanet[GameHandler.instance.BotsBonusLevelIndex]).ToString();
+        GameUI.instance.botsUpgradePanelProgressTxt.text = LocalizationManager.instace.TranslateDynamicText("Dynamic.NextBoost", " " + GameHandler.instance.BonusGiverPlanet[GameHandler.instance.BotsBonusLevelIndex]);
         
        
         if (GameHandler.instance.BotsBonusLevelIndex > 0)

@@ -150,8 +150,7 @@ public class GameHandler : MonoBehaviour
             if (xWhatCargo == 1)
             {
                 cargoShipLevelIncrement = 1;
-                var price = CargoInitialPrice * Math.Pow(CargoCostMultiplier, CargoLevel);
-                return price;
+                return CargoInitialPrice * Math.Pow(CargoCostMultiplier, CargoLevel);
             }
             if (xWhatCargo == 10)
             {
@@ -219,15 +218,13 @@ public class GameHandler : MonoBehaviour
 
     public double FirstLevelPriceCargo()
     {
-        var price = CargoInitialPrice * Math.Pow(CargoCostMultiplier, CargoLevel);
-        return price;
+        return CargoInitialPrice * Math.Pow(CargoCostMultiplier, CargoLevel);
 
     }
 
     public double FirstLevelPriceBots()
     {
-        var price = BotsInitialPrice * Math.Pow(BotsCostMultiplier, BotsLevel);
-        return price;
+        return BotsInitialPrice * Math.Pow(BotsCostMultiplier, BotsLevel);
     }
 
     public double NextBotUpgradeCost
@@ -237,8 +234,7 @@ public class GameHandler : MonoBehaviour
             if (xWhatBots == 1)
             {
                 botslevelIncrement = 1;
-                var price = BotsInitialPrice * Math.Pow(BotsCostMultiplier, BotsLevel);
-                return price;
+                return BotsInitialPrice * Math.Pow(BotsCostMultiplier, BotsLevel);
             }
             if (xWhatBots == 10)
             {
