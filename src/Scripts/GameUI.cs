@@ -562,17 +562,17 @@ public class GameUI : MonoBehaviour
 
     public void UpdateBoosterOverviewUI()
     {
-        foreach (GameObject texy in textsOfBoosters)
+        foreach (GameObject boosterText in textsOfBoosters)
         {
-            texy.SetActive(false);
+            boosterText.SetActive(false);
         }
-        foreach (Text texii in textsOfTimes)
+        foreach (Text timeText in textsOfTimes)
         {
-            texii.gameObject.SetActive(false);
+            timeText.gameObject.SetActive(false);
         }
-        foreach (GameObject texa in signText)
+        foreach (GameObject sign in signText)
         {
-            texa.SetActive(true);
+            sign.SetActive(true);
         }
         bool signal = false;
         if (GameHandler.instance.x2Chip.time > 0)
@@ -953,43 +953,43 @@ public class GameUI : MonoBehaviour
             foreach (ChipsModel cm in GameHandler.instance.Chips)
             {
 
-                GameObject chipDiab = Instantiate(ChipUsePrefab);
+                GameObject chipUse = Instantiate(ChipUsePrefab);
                 System.TimeSpan t = System.TimeSpan.FromSeconds(cm.time);
-                string timee = string.Empty;
+                string duration = string.Empty;
                 if (cm.time < 3600)
                 {
-                    timee = t.Minutes + "M";
+                    duration = t.Minutes + "M";
                 }
                 else
                 {
-                    timee = t.Hours + "H";
+                    duration = t.Hours + "H";
                 }
 
-                chipDiab.transform.Find("bar").GetComponentInChildren<Text>().text = timee;
-                chipDiab.transform.Find("boosterIC").GetComponentInChildren<Text>().text = cm.xWhat + "x";
+                chipUse.transform.Find("bar").GetComponentInChildren<Text>().text = duration;
+                chipUse.transform.Find("boosterIC").GetComponentInChildren<Text>().text = cm.xWhat + "x";
                 if (cm.xWhat == 2)
                 {
-                    chipDiab.transform.Find("boosterIC").GetComponent<Image>().sprite = chipsImages[0];
+                    chipUse.transform.Find("boosterIC").GetComponent<Image>().sprite = chipsImages[0];
                 }
                 else if (cm.xWhat == 4)
                 {
-                    chipDiab.transform.Find("boosterIC").GetComponent<Image>().sprite = chipsImages[1];
+                    chipUse.transform.Find("boosterIC").GetComponent<Image>().sprite = chipsImages[1];
                 }
                 else if (cm.xWhat == 10)
                 {
-                    chipDiab.transform.Find("boosterIC").GetComponent<Image>().sprite = chipsImages[2];
+                    chipUse.transform.Find("boosterIC").GetComponent<Image>().sprite = chipsImages[2];
                 }
                 else
                 {
-                    chipDiab.transform.Find("boosterIC").GetComponent<Image>().sprite = chipsImages[3];
+                    chipUse.transform.Find("boosterIC").GetComponent<Image>().sprite = chipsImages[3];
                 }
 
-                chipDiab.transform.Find("Use").transform.Find("left").GetComponent<Text>().text = LocalizationManager.instace.TranslateDynamicText("Dynamic.Left") + ":" + cm.amount;
-                chipDiab.transform.Find("Use").transform.Find("Text").GetComponent<Text>().text = LocalizationManager.instace.TranslateDynamicText("Dynamic.Use");
+                chipUse.transform.Find("Use").transform.Find("left").GetComponent<Text>().text = LocalizationManager.instace.TranslateDynamicText("Dynamic.Left") + ":" + cm.amount;
+                chipUse.transform.Find("Use").transform.Find("Text").GetComponent<Text>().text = LocalizationManager.instace.TranslateDynamicText("Dynamic.Use");
 
-                chipDiab.transform.Find("Use").GetComponent<Button>().onClick.AddListener(() => UseTheChip(cm));
-                chipDiab.GetComponent<Button>().onClick.AddListener(() => UseTheChip(cm));
-                chipDiab.transform.SetParent(chipsContent.transform, false);
+                chipUse.transform.Find("Use").GetComponent<Button>().onClick.AddListener(() => UseTheChip(cm));
+                chipUse.GetComponent<Button>().onClick.AddListener(() => UseTheChip(cm));
+                chipUse.transform.SetParent(chipsContent.transform, false);
             }
         }
         UpdatePlanetUI();

@@ -487,12 +487,12 @@ public class Cargo : MonoBehaviour
                         else //to not exceed the transferamount, we add only the kebab we need
                         {
                             cargoShip.GetComponent<Animator>().SetBool("fly", false);
-                            double tmp = GameHandler.instance.CargoTransferAmount;
-                            yield return new WaitForSeconds((float)(tmp - GameHandler.instance.TakenCargo) / (GameHandler.instance.CargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed));
+                            double transferAmount = GameHandler.instance.CargoTransferAmount;
+                            yield return new WaitForSeconds((float)(transferAmount - GameHandler.instance.TakenCargo) / (GameHandler.instance.CargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed));
 
-                            GameHandler.instance.businessHandlers[i].AddBotsProduced(-(tmp - GameHandler.instance.TakenCargo));
+                            GameHandler.instance.businessHandlers[i].AddBotsProduced(-(transferAmount - GameHandler.instance.TakenCargo));
                             
-                            GameHandler.instance.AddTakenCargo(tmp - GameHandler.instance.TakenCargo);
+                            GameHandler.instance.AddTakenCargo(transferAmount - GameHandler.instance.TakenCargo);
                         }
 
                         //make boxes on truck render
@@ -600,15 +600,15 @@ public class Cargo : MonoBehaviour
                                     cargoPlanetBoxes[u].SetActive(true);
                                 }
 
-                                bool thestuffhappened = false;
+                                bool planetWasEmpty = false;
                                 while (GameHandler.instance.CurrentPlanetMinerals <= 0)
                                 {
                                     yield return null;
-                                    thestuffhappened = true;
+                                    planetWasEmpty = true;
                                 }
 
                                 //if represented new planet, then the cargo fastly añade los minerales gastados antiguos(los que en este ciclo del cargo salió del planeta) to the new planet
-                                if (thestuffhappened)
+                                if (planetWasEmpty)
                                 {
                                     yield return new WaitForSeconds(1);
                                 }

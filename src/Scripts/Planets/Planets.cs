@@ -457,20 +457,20 @@ public class Planets : MonoBehaviour
 
         if (GameHandler.instance.CurrentPlanetMinerals > (GameHandler.instance.BotsInPlanet * (GameHandler.instance.BotsLoadCap * GameHandler.instance.PrestigePoints) / GameHandler.instance.ActiveBots))
         {
-            double TempMoneyBalance = 0;
+            double minedMoney = 0;
             if (GameHandler.instance.TotalBoost > 0)
             {
-                TempMoneyBalance = Math.Round(GameHandler.instance.BotsInPlanet * (GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.TotalBoost * GameHandler.instance.IncomeX2Booster * GameHandler.instance.DoubleMineralsPrice) * (GameHandler.instance.BotsLoadCap * GameHandler.instance.PrestigePoints) / GameHandler.instance.ActiveBots);
-                GameHandler.instance.RemoveMineralsFromPlanet(TempMoneyBalance / (GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.TotalBoost * GameHandler.instance.IncomeX2Booster * GameHandler.instance.DoubleMineralsPrice));
-                GameHandler.instance.AddToMoneyBalance(TempMoneyBalance);
+                minedMoney = Math.Round(GameHandler.instance.BotsInPlanet * (GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.TotalBoost * GameHandler.instance.IncomeX2Booster * GameHandler.instance.DoubleMineralsPrice) * (GameHandler.instance.BotsLoadCap * GameHandler.instance.PrestigePoints) / GameHandler.instance.ActiveBots);
+                GameHandler.instance.RemoveMineralsFromPlanet(minedMoney / (GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.TotalBoost * GameHandler.instance.IncomeX2Booster * GameHandler.instance.DoubleMineralsPrice));
+                GameHandler.instance.AddToMoneyBalance(minedMoney);
             }
             else
             {
-                TempMoneyBalance = Math.Round(GameHandler.instance.BotsInPlanet * GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.IncomeX2Booster * GameHandler.instance.DoubleMineralsPrice * (GameHandler.instance.BotsLoadCap * GameHandler.instance.PrestigePoints) / GameHandler.instance.ActiveBots);
-                GameHandler.instance.RemoveMineralsFromPlanet(TempMoneyBalance / (GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.IncomeX2Booster * GameHandler.instance.DoubleMineralsPrice));
-                GameHandler.instance.AddToMoneyBalance(TempMoneyBalance);
+                minedMoney = Math.Round(GameHandler.instance.BotsInPlanet * GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.IncomeX2Booster * GameHandler.instance.DoubleMineralsPrice * (GameHandler.instance.BotsLoadCap * GameHandler.instance.PrestigePoints) / GameHandler.instance.ActiveBots);
+                GameHandler.instance.RemoveMineralsFromPlanet(minedMoney / (GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.IncomeX2Booster * GameHandler.instance.DoubleMineralsPrice));
+                GameHandler.instance.AddToMoneyBalance(minedMoney);
             }
-            playGoldAnimTxt.text = "+" + MoneyFormat.Default(TempMoneyBalance);
+            playGoldAnimTxt.text = "+" + MoneyFormat.Default(minedMoney);
             playGoldAnimTxt.GetComponent<Animator>().SetTrigger("showGold");
 
 
@@ -484,18 +484,18 @@ public class Planets : MonoBehaviour
             Debug.Log("PLANET IS EMPTY");
             if (GameHandler.instance.CurrentPlanetMinerals > 0)
             {
-                double TempMoneyBalance;
+                double minedMoney;
                 if (GameHandler.instance.TotalBoost > 0)
                 {
-                    TempMoneyBalance = GameHandler.instance.CurrentPlanetMinerals * ((GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.TotalBoost) * GameHandler.instance.DoubleMineralsPrice * GameHandler.instance.IncomeX2Booster);
+                    minedMoney = GameHandler.instance.CurrentPlanetMinerals * ((GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.TotalBoost) * GameHandler.instance.DoubleMineralsPrice * GameHandler.instance.IncomeX2Booster);
                 }
                 else
                 {
-                    TempMoneyBalance = GameHandler.instance.CurrentPlanetMinerals * GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.DoubleMineralsPrice * GameHandler.instance.IncomeX2Booster;
+                    minedMoney = GameHandler.instance.CurrentPlanetMinerals * GameHandler.instance.PlanetMineralsPrice * GameHandler.instance.DoubleMineralsPrice * GameHandler.instance.IncomeX2Booster;
                 }
                 GameHandler.instance.SetCurrentPlanetMinerals(0);
-                GameHandler.instance.AddToMoneyBalance(TempMoneyBalance);
-                playGoldAnimTxt.text = "+" + MoneyFormat.Default(TempMoneyBalance);
+                GameHandler.instance.AddToMoneyBalance(minedMoney);
+                playGoldAnimTxt.text = "+" + MoneyFormat.Default(minedMoney);
                 playGoldAnimTxt.GetComponent<Animator>().SetTrigger("showGold");
 
                 GameUI.instance.mineralsLeftInPlanet.color = Color.red;
