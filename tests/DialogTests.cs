@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 21 (sound and music), 22 (dialogs, rating), 24 (notifications), 25 (tutorial).
+// Sound and music, dialogs and rating, notifications, the tutorial.
 public class DialogTests : Game
 {
     static AudioHandler Audio { get { return AudioHandler.instance; } }

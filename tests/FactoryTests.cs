@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 8, 9, 10: factories bought and upgraded from their panels, their production, their managers.
+// Factories bought and upgraded from their panels, their production, their managers.
 public class FactoryTests : Game
 {
     static BusinessHandler F(int i) { return G.businessHandlers[i]; }

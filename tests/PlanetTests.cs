@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 4-7, 11-13, 26, 28: the planet, its bots, the cargo ship, the debug keys, the clouds.
+// The planet, its bots, the cargo ship, the debug keys, the clouds.
 public class PlanetTests : Game
 {
     static GameUI UI { get { return GameUI.instance; } }

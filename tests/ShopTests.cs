@@ -8,8 +8,8 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 14 (shop), 15 (inventory, boosts), 16 (rewarded ads), 17 (interstitial, banner), 18 (in-app purchases),
-// 19 (deliveries), 27 (analytics).
+// The shop, the inventory and boosts, rewarded ads, interstitial and banner, in-app purchases,
+// deliveries, analytics.
 public class ShopTests : Game
 {
     const string Use = "Canvas/DialogPanels/Inventory/chipsContent/ChipUsePrefab/Use";

@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 (start), 2 (balance from the server), 3 (save and load, away with the planet manager), 20 (prestige), 23 (reset).
+// The start, the balance from the server, save and load (away with the planet manager), prestige, reset.
 public class StartTests : Game
 {
     Process server;
