@@ -1264,8 +1264,8 @@ public class GameUI : MonoBehaviour
     {
         while (true)
         {
-            yield return null;
             waitingPrestige = true;
+            yield return null;
             if (CurrentState == State.Main)
             {
                 yield return new WaitForSeconds(0.25f);

@@ -139,6 +139,8 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+        // The host runs the game as the editor does, so the development-only keys work.
+        public static bool isDebugBuild { get { return true; } }
     }
 
     public static class Mathf

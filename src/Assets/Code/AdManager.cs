@@ -275,7 +275,7 @@ public class AdManager : MonoBehaviour
             }
             else if (bannerShown)
             {
-                bottomPanel.anchoredPosition = new Vector2(bottomPanel.anchoredPosition.x, bottomPanel.anchoredPosition.y + CalculateBannerHeight());
+                bottomPanel.anchoredPosition = new Vector2(bottomPanel.anchoredPosition.x, bottomPanel.anchoredPosition.y + adHeight());
 
                 bannerShown = false;
             }

@@ -310,6 +310,7 @@ public class Boosters : MonoBehaviour
 
 	void Update()
     {
+		if (!Debug.isDebugBuild) { return; } // money keys are for development builds only
 		if (Input.GetKeyDown(KeyCode.M))
 		{
 			GameHandler.instance.AddToMoneyBalance(1e50);

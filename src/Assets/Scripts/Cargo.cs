@@ -385,7 +385,7 @@ public class Cargo : MonoBehaviour
 
 
 
-            GameUI.instance.nextLoadCapTxt.text = "+" + MoneyFormat.Default(addCargoTransferAmount * GameHandler.instance.DoubleCargoSpeed);
+            GameUI.instance.nextLoadCapTxt.text = "+" + MoneyFormat.Default(addCargoTransferAmount);
             GameUI.instance.nextLoadingSpeedTxt.text = "+" + MoneyFormat.Default(addCargoLoadSpeed * GameHandler.instance.DoubleCargoSpeed) + "/s";
             GameUI.instance.nextTotalTransferTxt.text = "+" + MoneyFormat.Default(addedTotalTransfer * GameHandler.instance.DoubleCargoSpeed) + "/s";
             GameUI.instance.nextCargoSpeedTxt.text = "+" + MoneyFormat.Default(addCargoSpeed * GameHandler.instance.DoubleCargoSpeed);

@@ -691,6 +691,7 @@ public class PersistData : MonoBehaviour {
                     else
                     {
                         GameData.MineralsLeftInPlanet = 0;
+                        if (GameData.SkipPlanets > 0) { break; } // the skip's recursion counts the rest of the time
                     }
                 }
                 else

@@ -383,7 +383,7 @@ public class Planets : MonoBehaviour
 
             GameUI.instance.nextbotsloadCapTxt.text = "+" + (MoneyFormat.Default(addBotsLoadCapacity));
             GameUI.instance.nextbotsDiggingSpeedTxt.text = "+" + (MoneyFormat.Default(addDiggingSpeedDisplay) + "/s");
-            GameUI.instance.nextbotsTotalMiningTxt.text = "+ " + String.Format("{0:0.####}", finalCalculation);
+            GameUI.instance.nextbotsTotalMiningTxt.text = "+ " + String.Format("{0:0.####}", finalCalculation) + "/s";
             
         }
         else
@@ -546,7 +546,7 @@ public class Planets : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown("n"))
+        if (Debug.isDebugBuild && Input.GetKeyDown("n"))
         {
             GoToNewPlanet();
         }
