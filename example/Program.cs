@@ -56,8 +56,23 @@ public static class Program
         switch (words[0])
         {
             case "quit": return false;
-            case "wait": Host.Run(float.Parse(arg, CultureInfo.InvariantCulture), Step); break;
-            case "key": Host.PressKey(Enum.Parse<KeyCode>(arg, true)); Host.Frame(Step); break;
+            case "wait":
+                if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                {
+                    Console.WriteLine("wait needs seconds, e.g. wait 10");
+                    break;
+                }
+                Host.Run(seconds, Step);
+                break;
+            case "key":
+                if (!Enum.TryParse(arg, true, out KeyCode key))
+                {
+                    Console.WriteLine("unknown key: " + arg);
+                    break;
+                }
+                Host.PressKey(key);
+                Host.Frame(Step);
+                break;
             case "pause": Host.Pause(); Host.Frame(Step); break;
             case "resume": Host.Resume(); Host.Frame(Step); break;
             case "screen": Console.Write(Screen()); break;
@@ -102,7 +117,10 @@ public static class Program
         int bracket = typeName.IndexOf('[');
         if (bracket >= 0)
         {
-            index = int.Parse(typeName.Substring(bracket + 1, typeName.Length - bracket - 2));
+            if (!int.TryParse(typeName.Substring(bracket + 1, typeName.Length - bracket - 2), NumberStyles.None, CultureInfo.InvariantCulture, out index))
+            {
+                return "not an index: " + typeName.Substring(bracket);
+            }
             typeName = typeName.Substring(0, bracket);
         }
         Type type = typeof(GameUI).Assembly.GetType(typeName);
@@ -120,7 +138,15 @@ public static class Program
         {
             return "no public method " + typeName + "." + method + (arg == null ? "()" : "(arg)");
         }
-        object[] values = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+        object[] values;
+        try
+        {
+            values = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+        }
+        catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+        {
+            return "cannot pass " + arg + " to " + typeName + "." + method + ": " + e.Message;
+        }
         Press(instances[index].gameObject, () => m.Invoke(instances[index], values));
         return "> " + target + (arg == null ? "" : " " + arg);
     }
